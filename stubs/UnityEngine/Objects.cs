@@ -146,7 +146,6 @@ namespace UnityEngine
 	{
 		public GameObject gameObject { get; internal set; }
 		public Transform transform { get { return gameObject.transform; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 		public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
 	}
 
@@ -207,7 +206,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int index) { return children[index]; }
 
 		Vector3 ToParent(Vector3 p) { return localPosition + localRotation * Vector3.Scale(localScale, p); }
@@ -255,7 +253,7 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			Unload(true);
-			prefs.Clear();
+			PlayerPrefs.DeleteAll();
 			Time.time = Time.deltaTime = 0;
 			Time.timeScale = 1;
 			SetPointer(Vector3.zero, false);
