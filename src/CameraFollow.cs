@@ -43,7 +43,7 @@ public class CameraFollow : MonoBehaviour {
 		if(canMove == false && wait == true){
 			
 			// A null target here would throw, since this branch does not check it.
-			transform.position = Vector3.MoveTowards(this.transform.position, target.transform.position , Speed * Time.deltaTime * 10);
+			transform.position = Vector3.MoveTowards(this.transform.position, new Vector3(target.transform.position.x, target.transform.position.y, transform.position.z), Speed * Time.deltaTime * 10);
 		}
 		if(target != null && canMove == true){
 			

@@ -1,5 +1,6 @@
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
@@ -288,6 +289,14 @@ public class LevelTests : Session
 		Vector3 position = Object.FindObjectOfType<CameraFollow>().transform.position;
 		Assert.Equal(3, position.x);
 		Assert.Equal(-10, position.z);
+
+		// A camera placed away from the origin glides there first, keeping its depth.
+		System.Action<Scene> away = scene => Object.FindObjectOfType<CameraFollow>().transform.position = new Vector3(2, 1, -10);
+		SceneManager.sceneLoaded += away;
+		Host.Load("World1");
+		SceneManager.sceneLoaded -= away;
+		Run("wait 1.5", "land 2", "wait 0.04");
+		Assert.Equal(new Vector3(3, 0, -10), Object.FindObjectOfType<CameraFollow>().transform.position);
 	}
 
 	[Fact]
