@@ -25,7 +25,7 @@ public class trajectoryScript : MonoBehaviour {
 	float idleTimer = 7f;
 
 	GameObject trajectoryDots;
-	GameObject cube;
+	GameObject ball;
 	Rigidbody2D ballRB;
 
 	Vector3 ballPos;
@@ -36,7 +36,7 @@ public class trajectoryScript : MonoBehaviour {
 	float x1, y1;
 	GameObject helpGesture;
 	bool ballIsClicked = false;
-	bool ballIsClicked2;
+	bool ballIsDragged;
 	GameObject ballClick;
 
 	public float shootingPowerX;
@@ -69,7 +69,7 @@ public class trajectoryScript : MonoBehaviour {
 	/// </summary>
 	void Start () {
 		grabWhileMoving = false;
-		cube = gameObject;
+		ball = gameObject;
 		ballClick = transform.GetChild(0).gameObject;
 		trajectoryDots = GameObject.Find("Trajectory Dots");
 		colIns = ColorCollection.colInstance;
@@ -90,8 +90,7 @@ public class trajectoryScript : MonoBehaviour {
 		}
 		// Dots beyond numberOfDots are hidden only after the first loop has cached all 40.
 		for (int i = numberOfDots; i < 40; i++) {
-			GameObject gameObject = GameObject.Find ("Dot (" + i + ")");
-			gameObject.SetActive (false);
+			GameObject.Find ("Dot (" + i + ")").SetActive (false);
 		}
 
 		// Deactivated only after the dots are looked up, because GameObject.Find skips objects
@@ -165,7 +164,7 @@ public class trajectoryScript : MonoBehaviour {
 		RaycastHit2D ray = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
 		// Once a drag is under way, the hit test is skipped so the drag survives the pointer
 		// leaving the ball.
-		if(ray.collider !=null && (!ballIsClicked2))
+		if(ray.collider !=null && (!ballIsDragged))
 		{
 			if(ray.collider.gameObject.name == ballClick.gameObject.name)
 			{
@@ -179,7 +178,7 @@ public class trajectoryScript : MonoBehaviour {
 		else{
 			ballIsClicked = false;
 		}
-		if (ballIsClicked2)
+		if (ballIsDragged)
 			ballIsClicked = true;
 
 		// Squared speed at or below 0.0085 (about 0.092 units/s) counts as rest. Zeroing the
@@ -195,7 +194,7 @@ public class trajectoryScript : MonoBehaviour {
 			if(idleTimer <= 0){
 				helpGesture.GetComponent<Animator>().SetBool("Inactive", true);
 			}}
-		ballPos = cube.transform.position;
+		ballPos = ball.transform.position;
 		if(changeSpriteAfterStart){
 			for (int i = 0; i < numberOfDots; i++) {
 				if (dotSprite != null) {
@@ -207,7 +206,7 @@ public class trajectoryScript : MonoBehaviour {
 			// && binds before ||, so a drag starts from rest, or at any time with grabWhileMoving.
 			// In that case the ball is frozen as kinematic while aiming.
 			if(ballRB.velocity.x == 0 && ballRB.velocity.y == 0 || grabWhileMoving == true){
-				ballIsClicked2 = true;
+				ballIsDragged = true;
 				if(usingHelpGesture){
 					idleTimer = idleTime;
 					helpGesture.GetComponent<Animator>().SetBool("Inactive", false);}
@@ -266,7 +265,7 @@ public class trajectoryScript : MonoBehaviour {
 		// force.
 		if(Input.GetKeyUp(KeyCode.Mouse0)){
 			Arc.SetActive(false);
-			ballIsClicked2 = false;
+			ballIsDragged = false;
 			if(trajectoryDots.activeInHierarchy == true){
 				if(explodeEnabled){
 					StartCoroutine(explode());
