@@ -158,7 +158,7 @@ public class trajectoryScript : MonoBehaviour {
 			numberOfDots =40;
 		}
 		if(usingHelpGesture){
-			helpGesture.transform.position = new Vector3(ballPos.x,ballPos.y,ballPos.z);
+			helpGesture.transform.position = ballPos;
 		}
 		// A raycast with zero direction acts as a point test for the collider under the pointer.
 		RaycastHit2D ray = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);
@@ -166,7 +166,7 @@ public class trajectoryScript : MonoBehaviour {
 		// leaving the ball.
 		if(ray.collider !=null && (!ballIsDragged))
 		{
-			if(ray.collider.gameObject.name == ballClick.gameObject.name)
+			if(ray.collider.gameObject.name == ballClick.name)
 			{
 				ballIsClicked = true;			
 			}
@@ -222,17 +222,17 @@ public class trajectoryScript : MonoBehaviour {
 				Vector3 diff = fingerPos - ballPos;
 				float angle = Mathf.Atan2(diff.y, diff.x) * Mathf.Rad2Deg;
 				Arc.transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
-				Pos1.transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
+				Pos1.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
 				float dist = Vector3.Distance(fingerPos,ballPos);
 				// Pull length is capped at maxDis, and the arc scales to half the pull. For
 				// example, a 2-unit pull gives scale 1, and any pull past 2.5 gives 1.25.
 				if (dist < maxDis)
 				{
 					Arc.transform.localScale = new Vector3(dist/2, dist/2, dist/2);
-					Pos2.transform.localPosition = new Vector3(dist, Pos1.transform.localPosition.y, Pos1.transform.localPosition.z);
+					Pos2.localPosition = new Vector3(dist, Pos1.localPosition.y, Pos1.localPosition.z);
 				}else{
 					Arc.transform.localScale = new Vector3(maxDis/2, maxDis/2, maxDis/2);
-					Pos2.transform.localPosition = new Vector3(maxDis, Pos1.transform.localPosition.y, Pos1.transform.localPosition.z);
+					Pos2.localPosition = new Vector3(maxDis, Pos1.localPosition.y, Pos1.localPosition.z);
 				}
 
 				// The shot vector runs from Pos2 back to Pos1, opposite the drag, then scales per
@@ -271,7 +271,7 @@ public class trajectoryScript : MonoBehaviour {
 					StartCoroutine(explode());
 				}
 				trajectoryDots.SetActive(false);
-				ballRB.velocity = new Vector2(shotForce.x, shotForce.y);
+				ballRB.velocity = shotForce;
 
 				if(AudioManager.audInstance != null){
 					AudioManager.audInstance.JumpSound.Play();
@@ -302,7 +302,7 @@ public class trajectoryScript : MonoBehaviour {
 		for (int i = 0; i < numberOfDots; i++) {
 			if(dot.name=="Dot (" + i + ")" ){
 				for (int j = i+1; j < numberOfDots; j++) {
-					dots[j].gameObject.GetComponent<SpriteRenderer> ().enabled = false;
+					dots[j].GetComponent<SpriteRenderer> ().enabled = false;
 				}
 			}
 		}
@@ -315,14 +315,14 @@ public class trajectoryScript : MonoBehaviour {
 		for (int i = 0; i < numberOfDots; i++) {
 			if(dot.name=="Dot (" + i + ")" ){
 				for (int j = i-1; j > 0; j--) {
-					if(!dots[j].gameObject.GetComponent<SpriteRenderer> ().enabled){
+					if(!dots[j].GetComponent<SpriteRenderer> ().enabled){
 						Debug.Log("nigggssss");
 						return;
 					}
 				}
-				if(!dots[i].gameObject.GetComponent<SpriteRenderer> ().enabled){
+				if(!dots[i].GetComponent<SpriteRenderer> ().enabled){
 					for (int j = i; j > 0; j--) {
-						dots[j].gameObject.GetComponent<SpriteRenderer> ().enabled = true;
+						dots[j].GetComponent<SpriteRenderer> ().enabled = true;
 					}
 
 				}
