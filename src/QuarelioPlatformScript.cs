@@ -29,7 +29,7 @@ public class QuarelioPlatformScript : MonoBehaviour {
 				count++;
 				// Blinks every 0.08 s until PlatformActive cancels it 3 s later and makes the body
 				// dynamic so it falls.
-				InvokeRepeating("ChildACt", .01f, .08f);
+				InvokeRepeating("ChildAct", .01f, .08f);
 				Invoke("PlatformActive", 3);
 
 			}
@@ -42,7 +42,7 @@ public class QuarelioPlatformScript : MonoBehaviour {
 				count++;
 				// Releases the platform that hit this one from its hinge.
 				col.gameObject.GetComponent<HingeJoint2D>().enabled = false;
-				InvokeRepeating("ChildACt", .01f, .08f);
+				InvokeRepeating("ChildAct", .01f, .08f);
 				Invoke("PlatformActive", 3);
 			}
 		}
@@ -50,28 +50,28 @@ public class QuarelioPlatformScript : MonoBehaviour {
 
 	void PlatformActive()
 	{
-		CancelInvoke("ChildACt");
+		CancelInvoke("ChildAct");
 		GradBack[0].SetActive(false);
 		GradBack[1].SetActive(false);
-		Perfect.GetComponent<SpriteRenderer>().enabled = false;
+		Perfect.enabled = false;
 		GetComponent<Rigidbody2D>().bodyType= RigidbodyType2D.Dynamic;
 	}
 
 
-	void ChildACt()
+	void ChildAct()
 	{
-		if (Perfect.GetComponent<SpriteRenderer>().enabled)
+		if (Perfect.enabled)
 		{
 			GradBack[0].SetActive(true);
 			GradBack[1].SetActive(false);
-			Perfect.GetComponent<SpriteRenderer>().enabled = false;
+			Perfect.enabled = false;
 		}
 
 		else
 		{
 			GradBack[0].SetActive(false);
 			GradBack[1].SetActive(true);
-			Perfect.GetComponent<SpriteRenderer>().enabled = true;
+			Perfect.enabled = true;
 		}
 	}
 	
