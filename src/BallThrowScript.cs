@@ -20,7 +20,7 @@ public class BallThrowScript : MonoBehaviour {
 	public TrailRenderer[] Trail;
 
 	private float dist;
-	private GameObject mos1, mos2;
+	private GameObject mouseDownPoint, mouseDragPoint;
 	private GameObject Arc;
 	private GamePlay gm;
 	private ColorCollection colIns;
@@ -35,10 +35,10 @@ public class BallThrowScript : MonoBehaviour {
 		Arc = transform.GetChild(1).gameObject;
 		Arc.SetActive(false);
 		pathLine = GetComponent<LineRenderer>();
-		mos1 = transform.GetChild(0).gameObject;
-		mos2 = transform.GetChild(0).GetChild(0).gameObject;
+		mouseDownPoint = transform.GetChild(0).gameObject;
+		mouseDragPoint = transform.GetChild(0).GetChild(0).gameObject;
 
-		mos2.transform.position = new Vector3(Mathf.Clamp(this.transform.position.x, -1f, 1f), Mathf.Clamp(this.transform.position.y, -1f, 1f), this.transform.position.z);
+		mouseDragPoint.transform.position = new Vector3(Mathf.Clamp(this.transform.position.x, -1f, 1f), Mathf.Clamp(this.transform.position.y, -1f, 1f), this.transform.position.z);
 	}
 	void OnTriggerEnter2D(Collider2D col)
 	{
@@ -62,7 +62,7 @@ public class BallThrowScript : MonoBehaviour {
 		{
 			Arc.SetActive(true);
 			mMouseDownPos = Input.mousePosition;
-			mos1.transform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+			mouseDownPoint.transform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 			mMouseDownPos.z = 0;
 		}
 
@@ -87,24 +87,24 @@ public class BallThrowScript : MonoBehaviour {
 			}else{
 				GetComponent<Rigidbody2D>().AddForce(launchDirection * speed * maxDis);
 			}
-			SetTrajectoryLineRenderesActive(false);
+			SetTrajectoryLineRendererActive(false);
 		}
 
 		if (Input.GetMouseButton(0))
 		{
-			mos2.transform.position = new Vector3(Mathf.Clamp(this.transform.position.x, -1f, 1f), Mathf.Clamp(this.transform.position.y, -1f, 1f), this.transform.position.z);
-			mos2.transform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+			mouseDragPoint.transform.position = new Vector3(Mathf.Clamp(this.transform.position.x, -1f, 1f), Mathf.Clamp(this.transform.position.y, -1f, 1f), this.transform.position.z);
+			mouseDragPoint.transform.position = Camera.main.ScreenToWorldPoint(Input.mousePosition);
 			mMouseDragPos = Input.mousePosition;
 			float dist = Vector3.Distance(GetWorldPosition(mMouseDownPos), GetWorldPosition(mMouseDragPos));
-			Vector3 v2 = GetWorldPosition(mMouseDownPos) - GetWorldPosition(mMouseDragPos);
+			Vector3 dragVector = GetWorldPosition(mMouseDownPos) - GetWorldPosition(mMouseDragPos);
 			if (dist < maxDis)
 			{
-				DisplayTrajectoryLineRenderer(dist, v2);
+				DisplayTrajectoryLineRenderer(dist, dragVector);
 				Arc.transform.localScale = new Vector3(dist, dist, dist);
 			}
 			else
 			{
-				DisplayTrajectoryLineRenderer(maxDis, v2);
+				DisplayTrajectoryLineRenderer(maxDis, dragVector);
 				Arc.transform.localScale = new Vector3(maxDis, maxDis, maxDis);
 			}
 		}
@@ -122,34 +122,29 @@ public class BallThrowScript : MonoBehaviour {
 	/// Plots resolutions points five physics steps apart, using p = p0 + v·t + g·t²/2. Here v =
 	/// drag vector × TrajectoryFloppyAmount × distance.
 	/// </summary>
-	void DisplayTrajectoryLineRenderer(float distance, Vector3 v2)
+	void DisplayTrajectoryLineRenderer(float distance, Vector3 dragVector)
 	{
-		SetTrajectoryLineRenderesActive(true);
-		int count = resolutions;
-		float floppy = TrajectoryFloppyAmount;
-		Vector2[] segments = new Vector2[count];
+		SetTrajectoryLineRendererActive(true);
+		Vector2[] segments = new Vector2[resolutions];
 		// Assigning to Vector2 drops z.
 		segments[0] = this.transform.position;
 
-		Vector2 segVelocity = new Vector2(v2.x, v2.y) *floppy* distance ;
+		Vector2 segVelocity = new Vector2(dragVector.x, dragVector.y) *TrajectoryFloppyAmount* distance ;
 
-		float angle = Vector2.Angle(segVelocity, new Vector2(1, 0));
-		float time = 2f / segVelocity.magnitude;
-
-		for (int i = 1; i < count; i++)
+		for (int i = 1; i < resolutions; i++)
 		{
-			float time2 = i * Time.fixedDeltaTime * 5;
-			segments[i] = segments[0] + segVelocity * time2 + 0.5f * Physics2D.gravity * Mathf.Pow(time2, 2);
+			float time = i * Time.fixedDeltaTime * 5;
+			segments[i] = segments[0] + segVelocity * time + 0.5f * Physics2D.gravity * Mathf.Pow(time, 2);
 		}
-		pathLine.positionCount = count;
-		for (int i = 0; i < count; i++)
+		pathLine.positionCount = resolutions;
+		for (int i = 0; i < resolutions; i++)
 		{
 			pathLine.SetPosition(i, segments[i]);
 		}
 	}
 
 
-	void SetTrajectoryLineRenderesActive(bool active)
+	void SetTrajectoryLineRendererActive(bool active)
 	{
 		pathLine.enabled = active;
 	}
