@@ -316,7 +316,7 @@ public class trajectoryScript : MonoBehaviour {
 			if(dot.name=="Dot (" + i + ")" ){
 				for (int j = i-1; j > 0; j--) {
 					if(!dots[j].GetComponent<SpriteRenderer> ().enabled){
-						Debug.Log("nigggssss");
+						Debug.Log("An earlier dot is still hidden");
 						return;
 					}
 				}
